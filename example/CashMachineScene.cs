@@ -9,8 +9,6 @@ using UnityEngine;
 
 public class CashMachineScene
 {
-    public const float FrameSeconds = 1F / 60F;
-
     /// <summary>Names of the notes, each also a field of hand_control.</summary>
     public static readonly string[] NoteNames = { "money1", "money2", "money3", "money4", "money5", "money6", "money7", "money8", "money9", "money5_1" };
 
