@@ -56,7 +56,8 @@ public class HandControlTests
     [Fact]
     public void SampleWithdrawalThroughTheStartEndsInState11AndWritesResult()
     {
-        Console.SetIn(new StringReader("1 card\n2 c_withdrawal\n3 c_money2\n4 b_1\n5 b_2\n6 b_3\n7 b_4\n8 b_Enter\n9 c_option_yes\n10 card\n11 money1\n"));
+        // The README's sample: a whole withdrawal, the notes taken at 11 s.
+        Console.SetIn(new StreamReader("withdrawal.txt"));
         CashMachineScene.Main();
         Assert.Contains("state 11", speaker.ToString().Split('\n'));
         string[] rows = File.ReadAllLines("result.csv");
