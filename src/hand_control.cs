@@ -410,7 +410,7 @@ public class hand_control : MonoBehaviour
 
     /// <summary>
     /// Writes a header and every recorded row, then closes the file. It is called only on the move
-    /// to state 11, which the shown code never leaves, so the file is written once.
+    /// to state 11, which this class never leaves, so the file is written once.
     /// </summary>
     private void FinishExport()
     {
