@@ -1,4 +1,4 @@
-// The start: a short example that does the Unity engine's part for hand_control. It builds the
+// A short example that does the Unity engine's part for hand_control. It builds the
 // cash machine scene in code as the inspector would wire it, calls Start, runs frames of 1/60 s
 // and delivers the fingertip's touches, read from standard input as "SECONDS TAG", one a line.
 using System;
